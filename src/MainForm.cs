@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -7,6 +9,60 @@ using System.Text;
 
 namespace PBR_Material_Maker
 {
+    public class MainForm : Form
+    {
+        // Base colour, alpha, occlusion, roughness and metallic maps, then the material to write.
+        public readonly TextBox[] Fields = new TextBox[6];
+
+        public MainForm()
+        {
+            Height = Program.Config.WindowHeight;
+            Width = 560;
+            var labels = new[] { "Base colour", "Alpha", "Occlusion", "Roughness", "Metallic", "Material (.gltf)" };
+            for (int i = 0; i < Fields.Length; i++)
+            {
+                Controls.Add(new Label { Text = labels[i], Left = 10, Top = 10 + i * 30 });
+                Controls.Add(Fields[i] = new TextBox { Left = 120, Top = 10 + i * 30, Width = 400 });
+            }
+            var save = new Button { Text = "Save", Left = 120, Top = 190 };
+            save.Click += (s, e) => Save();
+            Controls.Add(save);
+            FormClosed += (s, e) => { Program.Config.WindowHeight = Height; File.WriteAllText(Program.ConfigPath, JsonConvert.SerializeObject(Program.Config)); };
+        }
+
+        public void Save()
+        {
+            // An empty field stands for a solid map: white, but black for metallic.
+            var maps = new Bitmap[5];
+            for (int i = 0; i < maps.Length; i++)
+            {
+                var value = i == 4 ? 0 : 255;
+                maps[i] = Fields[i].Text == "" ? Utils.GenerateSolidColor(value, value, value) : new Bitmap(Fields[i].Text);
+            }
+            var material = Path.GetFullPath(Fields[5].Text);
+            var name = Path.GetFileNameWithoutExtension(material);
+            var stem = Path.ChangeExtension(material, null);
+            var col = stem + "_col.png";
+            var orm = stem + "_orm.png";
+            Utils.CombineChannels(maps[0], maps[0], maps[0], maps[1]).Save(col);
+            Utils.CombineChannels(maps[2], maps[3], maps[4], maps[0].Width, maps[0].Height).Save(orm);
+
+            Func<string, ImageToken> image = png => new ImageToken(Utils.GetRelativePath(material, png).Replace('\\', '/').Substring(1));
+            var gltf = new
+            {
+                asset = new { version = "2.0" },
+                images = new[] { image(col), image(orm) },
+                textures = new[] { new SourceToken(0), new SourceToken(1) },
+                materials = new[] { new {
+                    name,
+                    pbrMetallicRoughness = new { baseColorTexture = new IndexToken(0), metallicRoughnessTexture = new IndexToken(1) },
+                    occlusionTexture = new IndexToken(1)
+                } }
+            };
+            File.WriteAllText(material, JsonConvert.SerializeObject(gltf, Formatting.Indented));
+        }
+    }
+
     public class ProgramConfig
     {
         [JsonProperty]

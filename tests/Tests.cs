@@ -1,5 +1,8 @@
 using System;
 using System.Drawing;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PBR_Material_Maker;
 using Xunit;
 
@@ -38,5 +41,40 @@ public class Tests
     public void SolidColorRejectsComponentOver255()
     {
         Assert.Throws<ArgumentException>(() => Utils.GenerateSolidColor(256, 0, 0));
+    }
+
+    [Fact]
+    public void WindowOpensAtConfiguredHeightAndSavesItOnClose()
+    {
+        Program.Config.WindowHeight = 300;
+        var form = new MainForm();
+        form.Show();
+        Assert.Equal(300, form.Height);
+
+        form.Height = 350;
+        form.Close();
+        Assert.Equal(350, JsonConvert.DeserializeObject<ProgramConfig>(File.ReadAllText(Program.ConfigPath)).WindowHeight);
+    }
+
+    [Fact]
+    public void SaveWritesPackedImagesAndMaterialPointingAtThem()
+    {
+        var dir = Directory.CreateDirectory(Path.GetTempPath() + Path.GetRandomFileName()).FullName + "/";
+        var form = new MainForm();
+        var baseColor = new Bitmap(2, 2);
+        baseColor.SetPixel(1, 1, Color.FromArgb(40, 50, 60));
+        baseColor.Save(form.Fields[0].Text = dir + "base.png");
+        Map(Color.FromArgb(7, 80, 9)).Save(form.Fields[3].Text = dir + "rough.png");
+        form.Fields[5].Text = dir + "m.gltf";
+
+        form.Save();
+
+        Assert.Equal(Color.FromArgb(255, 40, 50, 60), new Bitmap(dir + "m_col.png").GetPixel(1, 1));
+        Assert.Equal(Color.FromArgb(255, 80, 0), new Bitmap(dir + "m_orm.png").GetPixel(1, 1));
+        var gltf = JObject.Parse(File.ReadAllText(dir + "m.gltf"));
+        Assert.Equal("./m_col.png ./m_orm.png", gltf["images"][0]["uri"] + " " + gltf["images"][1]["uri"]);
+        Assert.Equal("[{\"source\":0},{\"source\":1}]", gltf["textures"].ToString(Formatting.None));
+        Assert.Equal("{\"name\":\"m\",\"pbrMetallicRoughness\":{\"baseColorTexture\":{\"index\":0},\"metallicRoughnessTexture\":{\"index\":1}},\"occlusionTexture\":{\"index\":1}}",
+            gltf["materials"][0].ToString(Formatting.None));
     }
 }
