@@ -52,6 +52,7 @@ public class Tests
         Assert.Equal(300, form.Height);
 
         form.Height = 350;
+        File.Delete(Program.ConfigPath);
         form.Close();
         Assert.Equal(350, JsonConvert.DeserializeObject<ProgramConfig>(File.ReadAllText(Program.ConfigPath)).WindowHeight);
     }
