@@ -76,10 +76,7 @@ namespace PBR_Material_Maker
 
         public static Bitmap CombineChannels(Bitmap r, Bitmap g, Bitmap b)
         {
-            var width = r.Width;
-            var height = r.Height;
-
-            return CombineChannels(r, g, b, width, height);
+            return CombineChannels(r, g, b, r.Width, r.Height);
         }
 
         /// <summary>
@@ -153,7 +150,7 @@ namespace PBR_Material_Maker
             var builder = new StringBuilder(1024);
 
             // The call result is ignored; on failure the empty buffer yields an empty string.
-            var res = PathRelativePathTo(builder, from, 0, to, 0);
+            PathRelativePathTo(builder, from, 0, to, 0);
 
             return builder.ToString();
         }
