@@ -111,10 +111,10 @@ namespace PBR_Material_Maker
         {
             var combinedFormat = System.Drawing.Imaging.PixelFormat.Format32bppRgb;
 
-            var combined = new Bitmap(1, 1, combinedFormat);
-            combined.SetPixel(0,0, System.Drawing.Color.FromArgb(r, g, b));
+            var solidColor = new Bitmap(1, 1, combinedFormat);
+            solidColor.SetPixel(0,0, Color.FromArgb(r, g, b));
 
-            return combined;
+            return solidColor;
         }
 
         /// <summary>
